@@ -1,0 +1,7 @@
+namespace BigFruits
+{
+	public enum SceneMode
+	{
+		none
+	}
+}

@@ -1,0 +1,10 @@
+namespace BigFruits
+{
+	public enum SpecialGameType
+	{
+		none,
+		megaWin,
+		megaWinProgress,
+		multiply
+	}
+}
