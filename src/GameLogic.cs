@@ -159,17 +159,13 @@ namespace BigFruits
 		long GetValueX() 
 		{
 			int maxBet = gm.GetOldMaxBetForLevel(ActualLevel);
-			
-			var xdBet = maxBet;
 
 			// Purchased coins are excluded, so only earned credits count. For example, 5000
 			// credits, 1000 purchased and an old max bet of 100 give 40.
 			long x = (long)ActualCredits - CoinsPurchased;
 			if (x < 0) { x = 0; }
 
-			long xd = x / xdBet;
-
-			return xd;
+			return x / maxBet;
 		}
 
 		public void Load(XElement xel) { }
@@ -197,7 +193,6 @@ namespace BigFruits
 
 		float CalculationScaleProb(float defProb, float lowerLimitForChanceScatter = 0.35f)
 		{
-			float probability = 0;
 			int maxBet = gm.GetOldMaxBetForLevel(ActualLevel);
 
 			// The bet ratio is mapped to degrees and capped at 90, so the sine peaks from about
@@ -208,9 +203,7 @@ namespace BigFruits
 			float v2 = Mathf.Sin(Mathf.PI * v / 180f);
 			if (v2 < lowerLimitForChanceScatter) { v2 = lowerLimitForChanceScatter; }
 
-			probability = defProb * v2;
-
-			return probability;
+			return defProb * v2;
 		}
 
 		float CalculationScaleProbProgress(float defProb, float progressMultValue, float lowerLimitForChanceScatter = 0.01f)
@@ -233,7 +226,6 @@ namespace BigFruits
 
 			if (progressMultValue < 60f && progressMultValue >= 40f)
 			{
-				probability = probability;
 				if (probability > 1) { probability = 1f; }
 			}
 			if (progressMultValue < 40f && progressMultValue >= 20f)
@@ -337,10 +329,7 @@ namespace BigFruits
 			// the result. For example, more than 240 max bets of earned credits end at 0.49.
 			SetDiffLogicGame(1.05f);
 
-			int[] lvl = new int[8];
-			int[] getLvl = new int[] { 25, 35, 45, 55, 65, 75, 85, 240 };
-
-			lvl = getLvl;
+			int[] lvl = new int[] { 25, 35, 45, 55, 65, 75, 85, 240 };
 
 			if (xd > lvl[0]) { SetDiffLogicGame(1f); }
 			if (xd > lvl[1]) { SetDiffLogicGame(.95f); }
