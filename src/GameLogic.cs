@@ -41,7 +41,7 @@ namespace BigFruits
 
 		int NumberOfSlots => gm.machine.NumberOfSlots;
 
-		public bool SpecialGameMode => (bool) gm.specialGameMode;
+		public bool SpecialGameMode => gm.specialGameMode;
 
 		public bool SpecialGameMegaWin => 
 			SpecialGameMode && gm.specialGameType == SpecialGameType.megaWin;
@@ -162,7 +162,7 @@ namespace BigFruits
 
 			// Purchased coins are excluded, so only earned credits count. For example, 5000
 			// credits, 1000 purchased and an old max bet of 100 give 40.
-			long x = (long)ActualCredits - CoinsPurchased;
+			long x = ActualCredits - CoinsPurchased;
 			if (x < 0) { x = 0; }
 
 			return x / maxBet;
@@ -197,7 +197,7 @@ namespace BigFruits
 
 			// The bet ratio is mapped to degrees and capped at 90, so the sine peaks from about
 			// 71% of max bet. Half of max bet gives 63°, or about 0.89.
-			float v = (float) ActualBet / (float) maxBet * 90f * 1.4f;
+			float v = (float) ActualBet / maxBet * 90f * 1.4f;
 			if (v > 90f) { v = 90f; }
 
 			float v2 = Mathf.Sin(Mathf.PI * v / 180f);
@@ -344,7 +344,7 @@ namespace BigFruits
 			GameLogicSpecialMode();
 
 			//Less is better
-			if ((int)ActualLevel <= 15)
+			if (ActualLevel <= 15)
 			{
 				// Low-level players who are short of credits get these overrides after the streak
 				// adjustment, so the overrides replace it.
@@ -356,7 +356,7 @@ namespace BigFruits
 					SetDiffLogicGamePlus(-.2f);
 			}
 
-			if ((int)ActualLevel > 15 && (int)ActualLevel <= 20)
+			if (ActualLevel > 15 && ActualLevel <= 20)
 			{
 				if (ActualCredits < 3000) { SetDiffLogicGame(1.15f); }
 				if (ActualCredits < 2000) { SetDiffLogicGame(1.25f); }
@@ -385,7 +385,7 @@ namespace BigFruits
 			{
 				if (xd > lvl[4])
 				{
-					if ((int)SpecialGameMultiplyCoefficent == 3)
+					if (SpecialGameMultiplyCoefficent == 3)
 					{
 						globalWinSpin = 2;
 					}
@@ -396,7 +396,7 @@ namespace BigFruits
 				}
 				else
 				{
-					if ((int)SpecialGameMultiplyCoefficent == 3)
+					if (SpecialGameMultiplyCoefficent == 3)
 					{
 						globalWinSpin = 3;
 					}
@@ -409,7 +409,7 @@ namespace BigFruits
 
 			// On roughly one refresh in three, a recent win is counted as purchased coins.
 			// GetValueX subtracts those coins, so it sees fewer earned credits.
-			if ((int)LastSpinWin > 0)
+			if (LastSpinWin > 0)
 			{
 				if (UnityEngine.Random.Range(0, 3) == 0)
 				{
@@ -420,11 +420,11 @@ namespace BigFruits
 				}
 			}
 
-			if ((int)CoinsPurchased > 0)
+			if (CoinsPurchased > 0)
 			{
 				// Purchased coins decay by 35% of the bet on each refresh and never go below zero.
 				CoinsPurchased -= (int)(ActualBet * .35f);
-				if ((int)CoinsPurchased < 0)
+				if (CoinsPurchased < 0)
 				{
 					CoinsPurchased = 0;
 				}
@@ -432,11 +432,11 @@ namespace BigFruits
 
 			//Bonuska
 
-			var ShowBonus = (int)gm.globalStats.GetStat(GlobalStatsConstants.BONUS_GAME_SHOWN);
-			var MysteryWin = (int)gm.globalStats.GetStat(GlobalStatsConstants.MYSTERY_WIN);
-			var spins = (int)gm.globalStats.GetStat(GlobalStatsConstants.SPINS);
+			var ShowBonus = gm.globalStats.GetStat(GlobalStatsConstants.BONUS_GAME_SHOWN);
+			var MysteryWin = gm.globalStats.GetStat(GlobalStatsConstants.MYSTERY_WIN);
+			var spins = gm.globalStats.GetStat(GlobalStatsConstants.SPINS);
 
-			if ((int)ActualLevel < 5)
+			if (ActualLevel < 5)
 			{
 				// Players below level 5 get a bonus game on these exact spin counts. The flag is
 				// not cleared here.
@@ -454,7 +454,7 @@ namespace BigFruits
 
 			// Small bets pull the streak counter down and large bets push it up twice as fast.
 			// Crossing -40 or 18 starts a lucky or bad run and resets the counter.
-			if ((int)ActualBet < maxBetLastOFmaxMultiplierOnLVL / 2)
+			if (ActualBet < maxBetLastOFmaxMultiplierOnLVL / 2)
 				LastXSpinsForLuckyBadPlayer--;
 			else if (ActualBet > maxBetLastOFmaxMultiplierOnLVL * 2)
 				LastXSpinsForLuckyBadPlayer += 2;
@@ -491,7 +491,7 @@ namespace BigFruits
 			{
 				// The countdown still runs at level 15 and below, but the penalty applies only
 				// above it.
-				if ((int)ActualLevel > 15)
+				if (ActualLevel > 15)
 				{
 					SetDiffLogicGamePlus(-.6f);
 				}
@@ -518,21 +518,21 @@ namespace BigFruits
 			if (SpecialGameTypeForMachine == SpecialGameType.megaWin)
 			{
 				//Cal by betValew
-				float d = (float)gm.probabilities.specialScatter;
+				float d = gm.probabilities.specialScatter;
 
 				probability = CalculationScaleProb(d, 0.35f);
 			}
 			else if (SpecialGameTypeForMachine == SpecialGameType.multiply)
 			{
-				probability = (float)gm.probabilities.specialScatter;
+				probability = gm.probabilities.specialScatter;
 			}
 			else if (SpecialGameTypeForMachine == SpecialGameType.megaWinProgress)
 			{
 				//Cal by betValew
-				float v = (float)gm.probabilities.specialScatter;
+				float v = gm.probabilities.specialScatter;
 
 				probability = CalculationScaleProb(v, 0.10f);
-				probability = CalculationScaleProbProgress(probability, (int)SpecialGameValue);
+				probability = CalculationScaleProbProgress(probability, SpecialGameValue);
 
 
 				//Checking for first time:
@@ -554,7 +554,7 @@ namespace BigFruits
 
 		public bool CheckForceWin()
 		{
-			var spins = (int)gm.globalStats.GetStat(GlobalStatsConstants.SPINS);
+			var spins = gm.globalStats.GetStat(GlobalStatsConstants.SPINS);
 			// Forced wins go only to players within their first 1000 spins, at most three in
 			// total, and only when less than three max bets would be left after the bet.
 			if (spins > 1000) { return false; }
