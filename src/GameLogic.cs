@@ -156,16 +156,16 @@ namespace BigFruits
 			SetDiffLogicGame((globalWinSpin) + setValue);
 		}
 
-		long GetValueX() 
+		long GetEarnedMaxBets() 
 		{
 			int maxBet = gm.GetOldMaxBetForLevel(ActualLevel);
 
 			// Purchased coins are excluded, so only earned credits count. For example, 5000
 			// credits, 1000 purchased and an old max bet of 100 give 40.
-			long x = ActualCredits - CoinsPurchased;
-			if (x < 0) { x = 0; }
+			long earnedCredits = ActualCredits - CoinsPurchased;
+			if (earnedCredits < 0) { earnedCredits = 0; }
 
-			return x / maxBet;
+			return earnedCredits / maxBet;
 		}
 
 		public void Load(XElement xel) { }
@@ -323,22 +323,22 @@ namespace BigFruits
 
 		public void RefreshValues()
 		{
-			long xd = GetValueX();
+			long earnedMaxBets = GetEarnedMaxBets();
 
 			// Each later call overwrites every coefficient, so the last matching threshold decides
 			// the result. For example, more than 240 max bets of earned credits end at 0.49.
 			SetDiffLogicGame(1.05f);
 
-			int[] lvl = new int[] { 25, 35, 45, 55, 65, 75, 85, 240 };
+			int[] bands = new int[] { 25, 35, 45, 55, 65, 75, 85, 240 };
 
-			if (xd > lvl[0]) { SetDiffLogicGame(1f); }
-			if (xd > lvl[1]) { SetDiffLogicGame(.95f); }
-			if (xd > lvl[2]) { SetDiffLogicGame(.9f); }
-			if (xd > lvl[3]) { SetDiffLogicGame(.85f); }
-			if (xd > lvl[4]) { SetDiffLogicGame(.8f); }
-			if (xd > lvl[5]) { SetDiffLogicGame(.7f); }
-			if (xd > lvl[6]) { SetDiffLogicGame(.65f); }
-			if (xd > lvl[7]) { SetDiffLogicGame(.49f); }
+			if (earnedMaxBets > bands[0]) { SetDiffLogicGame(1f); }
+			if (earnedMaxBets > bands[1]) { SetDiffLogicGame(.95f); }
+			if (earnedMaxBets > bands[2]) { SetDiffLogicGame(.9f); }
+			if (earnedMaxBets > bands[3]) { SetDiffLogicGame(.85f); }
+			if (earnedMaxBets > bands[4]) { SetDiffLogicGame(.8f); }
+			if (earnedMaxBets > bands[5]) { SetDiffLogicGame(.7f); }
+			if (earnedMaxBets > bands[6]) { SetDiffLogicGame(.65f); }
+			if (earnedMaxBets > bands[7]) { SetDiffLogicGame(.49f); }
 
 			//SPECIAL
 			GameLogicSpecialMode();
@@ -383,7 +383,7 @@ namespace BigFruits
 			// settings from the earlier calls stay as they are.
 			if (SpecialGameMultiply)
 			{
-				if (xd > lvl[4])
+				if (earnedMaxBets > bands[4])
 				{
 					if (SpecialGameMultiplyCoefficent == 3)
 					{
@@ -408,12 +408,12 @@ namespace BigFruits
 			}
 
 			// On roughly one refresh in three, a recent win is counted as purchased coins.
-			// GetValueX subtracts those coins, so it sees fewer earned credits.
+			// GetEarnedMaxBets subtracts those coins, so it sees fewer earned credits.
 			if (LastSpinWin > 0)
 			{
 				if (UnityEngine.Random.Range(0, 3) == 0)
 				{
-					if (xd < 80)
+					if (earnedMaxBets < 80)
 					{
 						CoinsPurchased += LastSpinWin;
 					}
@@ -449,18 +449,18 @@ namespace BigFruits
 
 		void GameLogicSpecialMode()
 		{
-			long xd = GetValueX();
-			int maxBetLastOFmaxMultiplierOnLVL = gm.GetOldMaxBetForLevel(gm.ActualLevel);
+			long earnedMaxBets = GetEarnedMaxBets();
+			int maxBet = gm.GetOldMaxBetForLevel(gm.ActualLevel);
 
 			// Small bets pull the streak counter down and large bets push it up twice as fast.
 			// Crossing -40 or 18 starts a lucky or bad run and resets the counter.
-			if (ActualBet < maxBetLastOFmaxMultiplierOnLVL / 2)
+			if (ActualBet < maxBet / 2)
 				LastXSpinsForLuckyBadPlayer--;
-			else if (ActualBet > maxBetLastOFmaxMultiplierOnLVL * 2)
+			else if (ActualBet > maxBet * 2)
 				LastXSpinsForLuckyBadPlayer += 2;
 			else
 				LastXSpinsForLuckyBadPlayer++;
-			if (xd < 80 && LastXSpinsForLuckyBadPlayer < -40)
+			if (earnedMaxBets < 80 && LastXSpinsForLuckyBadPlayer < -40)
 			{
 				if (UnityEngine.Random.Range(0, 1) == 0)
 				{
